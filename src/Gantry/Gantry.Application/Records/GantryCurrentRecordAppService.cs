@@ -8,7 +8,6 @@ using Volo.Abp.Application.Services;
 using Volo.Abp.Data;
 using Volo.Abp.Domain.Entities;
 using Volo.Abp.MultiTenancy;
-using Volo.Abp.Uow;
 
 namespace Zalvotia.Ics.Gantry.Records
 {

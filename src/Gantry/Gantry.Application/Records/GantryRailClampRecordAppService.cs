@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Domain.Repositories;
-using Volo.Abp.Domain.Services;
 using Volo.Abp.ObjectMapping;
 using Zalvotia.Ics.Gantry.Clients;
 

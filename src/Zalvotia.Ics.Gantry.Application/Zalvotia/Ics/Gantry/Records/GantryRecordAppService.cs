@@ -10,7 +10,6 @@ using Microsoft.Extensions.Caching.Distributed;
 using AutoMapper;
 using Zalvotia.Ics.Gantry.Clients;
 using Volo.Abp.Application.Services;
-using Volo.Abp.EventBus.Distributed;
 using Volo.Abp.ObjectMapping;
 
 namespace Zalvotia.Ics.Gantry.Records

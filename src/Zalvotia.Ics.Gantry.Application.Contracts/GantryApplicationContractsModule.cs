@@ -1,0 +1,7 @@
+using Volo.Abp.Modularity;
+
+namespace Zalvotia.Ics.Gantry;
+
+public class GantryApplicationContractsModule : AbpModule
+{
+}

@@ -1,0 +1,13 @@
+namespace Zalvotia.Ics.Gantry.Records.Etos;
+
+public class GantryRecordEto
+{
+    public Guid Id { get; set; }
+    public string DeviceNo { get; set; }
+    public DateTime ClientTime { get; set; }
+}
+
+public class GantryAlarmRecordEto
+{
+    public Guid Id { get; set; }
+}

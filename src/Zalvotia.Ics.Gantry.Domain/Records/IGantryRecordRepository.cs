@@ -1,0 +1,17 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Gantry.Records;
+
+public interface IGantryCurrentRecordRepository : IRepository<GantryCurrentRecord, string>;
+
+public interface IGantryRecordRepository : IRepository<GantryRecord, Guid>
+{
+    /// <summary>
+    /// 获取设备的最新记录
+    /// </summary>
+    Task<GantryRecord?> GetCacheAsync(string deviceNo);
+}
+
+public interface IGantryRailClampRecordRepository : IRepository<GantryRailClampRecord, Guid>;
+
+public interface IGantryWindproofRecordRepository : IRepository<GantryWindproofRecord, Guid>;
