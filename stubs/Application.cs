@@ -16,7 +16,7 @@ namespace Volo.Abp.Authorization
 {
     public class AbpAuthorizationException(string message) : Exception(message);
 
-    /// <summary>Stand-in for the host's sign-in and permission store: the policy names granted to the current user, filled by the host.</summary>
+    // the host's sign-in and permission store: the policy names granted to the current user, filled by the host
     public class GrantedPolicies : ISingletonDependency
     {
         public HashSet<string> Names { get; } = [];
@@ -87,11 +87,10 @@ namespace Volo.Abp.Application.Services
         protected Type? LocalizationResource { get; set; }
         protected Type? ObjectMapperContext { get; set; }
 
-        /// <summary>Refuses the call when a policy name is set and not granted to the current user.</summary>
         protected void CheckPolicy(string? policyName)
         {
             if (!string.IsNullOrEmpty(policyName) && !ServiceProvider.GetRequiredService<GrantedPolicies>().Names.Contains(policyName))
-                throw new AbpAuthorizationException($"Authorization failed! Given policy has not granted: {policyName}");
+                throw new AbpAuthorizationException($"{policyName} is not granted");
         }
     }
 

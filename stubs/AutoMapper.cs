@@ -26,7 +26,6 @@ namespace Volo.Abp.AutoMapper
         public void AddMaps<TModule>(bool validate = false) => Assemblies.Add(typeof(TModule).Assembly);
     }
 
-    /// <summary>Maps with AutoMapper, with the profiles of the assemblies added to AbpAutoMapperOptions.</summary>
     public class AutoMapperObjectMapper(IOptions<AbpAutoMapperOptions> options) : IObjectMapper
     {
         private readonly IMapper _mapper = new MapperConfiguration(x => x.AddMaps(options.Value.Assemblies)).CreateMapper();
@@ -47,19 +46,13 @@ namespace Volo.Abp.Domain.Entities.Events.Distributed
 {
     public class AbpDistributedEntityEventOptions
     {
-        public AutoEntityDistributedEventSelectorList AutoEventSelectors { get; } = [];
-        public EtoMappingDictionary EtoMappings { get; } = [];
+        public List<Type> AutoEventSelectors { get; } = [];
+        public Dictionary<Type, Type> EtoMappings { get; } = [];
     }
 
-    /// <summary>The entity types whose changes are published on the host's distributed event bus.</summary>
-    public class AutoEntityDistributedEventSelectorList : List<Type>
+    public static class AbpDistributedEntityEventOptionsExtensions
     {
-        public void Add<TEntity>() => Add(typeof(TEntity));
-    }
-
-    /// <summary>The event transfer object that stands for each entity type on the bus.</summary>
-    public class EtoMappingDictionary : Dictionary<Type, Type>
-    {
-        public void Add<TEntity, TEto>() => this[typeof(TEntity)] = typeof(TEto);
+        public static void Add<TEntity>(this List<Type> selectors) => selectors.Add(typeof(TEntity));
+        public static void Add<TEntity, TEto>(this Dictionary<Type, Type> mappings) => mappings[typeof(TEntity)] = typeof(TEto);
     }
 }

@@ -11,7 +11,6 @@ namespace Volo.Abp
         bool IsDeleted { get; set; }
     }
 
-    /// <summary>An error whose message is meant for the user.</summary>
     public class UserFriendlyException(string message, LogLevel logLevel = LogLevel.Warning) : Exception(message)
     {
         public LogLevel LogLevel { get; } = logLevel;

@@ -19,7 +19,7 @@ namespace Volo.Abp.Domain.Entities
         public virtual TKey Id { get; set; } = default!;
     }
 
-    public class EntityNotFoundException(Type entityType, object? id) : Exception($"There is no such an entity. Entity type: {entityType.FullName}, id: {id}");
+    public class EntityNotFoundException(Type entityType, object? id) : Exception($"There is no {entityType.Name} {id}");
 }
 
 namespace Volo.Abp.Domain.Entities.Events
@@ -47,7 +47,6 @@ namespace Volo.Abp.Linq
         Task<int> CountAsync<T>(IQueryable<T> queryable);
     }
 
-    /// <summary>Runs the queries through EF Core.</summary>
     public class EfCoreAsyncQueryableExecuter : IAsyncQueryableExecuter, ISingletonDependency
     {
         public Task<List<T>> ToListAsync<T>(IQueryable<T> queryable) => EntityFrameworkQueryableExtensions.ToListAsync(queryable);
@@ -75,7 +74,6 @@ namespace Volo.Abp.Domain.Repositories
 
 namespace Volo.Abp.EntityFrameworkCore
 {
-    /// <summary>A repository on EF Core that saves at once; its queries leave out other tenants' and soft-deleted rows while those filters are enabled.</summary>
     public abstract class EfCoreRepository<TDbContext, TEntity, TKey> : IRepository<TEntity, TKey>, ITransientDependency, IServiceProviderAccessor
         where TDbContext : DbContext
         where TEntity : Entity<TKey>
@@ -113,32 +111,28 @@ namespace Volo.Abp.EntityFrameworkCore
 
         public async Task<bool> AnyAsync(Expression<Func<TEntity, bool>> predicate) => await (await GetQueryableAsync()).AnyAsync(predicate);
 
-        public async Task<TEntity> InsertAsync(TEntity entity)
+        public Task<TEntity> InsertAsync(TEntity entity)
         {
             if (entity is Entity<Guid> { Id: var id } guidEntity && id == Guid.Empty) guidEntity.Id = Guid.NewGuid();
-            await SaveAsync(entity, EntityState.Added);
-            return entity;
+            return SaveAsync(entity, EntityState.Added);
         }
 
-        public async Task<TEntity> UpdateAsync(TEntity entity)
-        {
-            await SaveAsync(entity, EntityState.Modified);
-            return entity;
-        }
+        public Task<TEntity> UpdateAsync(TEntity entity) => SaveAsync(entity, EntityState.Modified);
 
-        public async Task DeleteAsync(TEntity entity)
+        public Task DeleteAsync(TEntity entity)
         {
             if (entity is ISoftDelete softDelete) softDelete.IsDeleted = true;
-            await SaveAsync(entity, entity is ISoftDelete ? EntityState.Modified : EntityState.Deleted);
+            return SaveAsync(entity, entity is ISoftDelete ? EntityState.Modified : EntityState.Deleted);
         }
 
-        /// <summary>Publishes the change to the local handlers, whose exception stops the save, then saves.</summary>
-        private async Task SaveAsync(TEntity entity, EntityState state)
+        // the handlers run before the save, so that an exception of theirs stops it
+        private async Task<TEntity> SaveAsync(TEntity entity, EntityState state)
         {
             foreach (var handler in ServiceProvider.GetServices<ILocalEventHandler<EntityChangedEventData<TEntity>>>())
                 await handler.HandleEventAsync(new EntityChangedEventData<TEntity>(entity));
             DbContext.Entry(entity).State = state;
             await DbContext.SaveChangesAsync();
+            return entity;
         }
     }
 }

@@ -14,9 +14,6 @@ namespace Zalvotia.Ics.Face.Web.Units
 
 namespace Zalvotia.Ics.Face.Units
 {
-    /// <summary>
-    /// What a module tells the Face module: its settings, its groups and the face devices it uses
-    /// </summary>
     public interface IFaceModuleProvider
     {
         string ModuleCode { get; }
@@ -36,12 +33,11 @@ namespace Zalvotia.Ics.Face.Clients
 
     public class FaceClientAppService : IFaceClientAppService, ISingletonDependency
     {
-        /// <summary>The module and client that each face device is bound to.</summary>
         public Dictionary<Guid, (string ModuleCode, Guid ClientId)> Bindings { get; } = [];
 
         public Task BindAsync(Guid? faceId, string moduleCode, Guid clientId)
         {
-            lock (Bindings) Bindings[faceId!.Value] = (moduleCode, clientId);
+            Bindings[faceId!.Value] = (moduleCode, clientId);
             return Task.CompletedTask;
         }
     }

@@ -9,7 +9,6 @@ namespace Volo.Abp.DependencyInjection
     public interface IScopedDependency;
     public interface ISingletonDependency;
 
-    /// <summary>Classes of the framework that the start-up hands the service provider that created them.</summary>
     public interface IServiceProviderAccessor
     {
         IServiceProvider ServiceProvider { get; set; }
@@ -18,7 +17,6 @@ namespace Volo.Abp.DependencyInjection
 
 namespace Volo.Abp.Modularity
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class DependsOnAttribute(params Type[] dependedTypes) : Attribute
     {
         public Type[] DependedTypes { get; } = dependedTypes;
@@ -41,7 +39,6 @@ namespace Volo.Abp.Modularity
 
     public static class AbpApplicationFactory
     {
-        /// <summary>Visits the modules depth-first from the start-up module, registers each module's assembly by convention, configures each module once, and builds the container.</summary>
         public static IServiceProvider Create<TStartupModule>(IServiceCollection services) where TStartupModule : AbpModule
         {
             Visit(typeof(TStartupModule), services, [], []);

@@ -11,9 +11,6 @@ namespace Zalvotia.Ics.OrganizationUnit
 
 namespace Zalvotia.Ics.OrganizationUnit.Employees
 {
-    /// <summary>
-    /// An employee of the organization
-    /// </summary>
     public class Employee
     {
         public Guid? TenantId { get; set; }
@@ -31,14 +28,9 @@ namespace Zalvotia.Ics.OrganizationUnit.Employees
     {
         private readonly List<Employee> _employees = [];
 
-        public void Add(Employee employee)
-        {
-            lock (_employees) _employees.Add(employee);
-        }
+        public void Add(Employee employee) => _employees.Add(employee);
 
         public Task<Employee?> GetAsync(Guid? tenantId, string employeeCode)
-        {
-            lock (_employees) return Task.FromResult(_employees.FirstOrDefault(x => x.TenantId == tenantId && x.EmployeeCode == employeeCode));
-        }
+            => Task.FromResult(_employees.FirstOrDefault(x => x.TenantId == tenantId && x.EmployeeCode == employeeCode));
     }
 }

@@ -9,8 +9,5 @@ namespace Zalvotia.Ics.Gantry.Faces;
 /// </summary>
 public interface IGantryFaceRecordAppService : ICrudAppService<GantryFaceRecordDto, Guid, PagedAndSortedResultRequestDto, CreateUpdateGantryFaceRecordDto, CreateUpdateGantryFaceRecordDto>
 {
-    /// <summary>
-    /// 设备驾驶室人脸设备的最新记录
-    /// </summary>
     Task<GantryFaceRecordDto> GetCurrentAsync(string deviceNo);
 }

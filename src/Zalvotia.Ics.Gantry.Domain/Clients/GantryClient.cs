@@ -12,13 +12,7 @@ public class GantryClient : Entity<Guid>, IMultiTenant, ISoftDelete
     public string Name { get; set; }
     public string DeviceNo { get; set; }
     public int Index { get; set; }
-    /// <summary>
-    /// 人脸设备ID
-    /// </summary>
     public Guid? FaceId { get; set; }
-    /// <summary>
-    /// 人脸设备号
-    /// </summary>
     public string? FaceDeviceNo { get; set; }
     public Guid? TenantId { get; set; }
     public bool IsDeleted { get; set; }
@@ -40,8 +34,5 @@ public class GantryClientWindproofNode : Entity<Guid>
 {
     public Guid ClientId { get; set; }
     public string Name { get; set; }
-    /// <summary>
-    /// 节点号
-    /// </summary>
     public int Node { get; set; }
 }

@@ -10,9 +10,6 @@ namespace Zalvotia.Ics.Gantry.Faces;
 public class GantryFaceRecord : Entity<Guid>, IMultiTenant
 {
     public Guid? TenantId { get; set; }
-    /// <summary>
-    /// 人脸设备号
-    /// </summary>
     public string DeviceNo { get; set; }
     public string EmployeeCode { get; set; }
     public string? EmployeeName { get; set; }

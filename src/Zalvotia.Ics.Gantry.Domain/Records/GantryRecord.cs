@@ -46,9 +46,6 @@ public class GantryRailClampRecord : Entity<Guid>
 public class GantryWindproofRecord : Entity<Guid>
 {
     public Guid ClientId { get; set; }
-    /// <summary>
-    /// 防风节点号
-    /// </summary>
     public int Node { get; set; }
     public int State { get; set; }
     public DateTime RecordTime { get; set; }

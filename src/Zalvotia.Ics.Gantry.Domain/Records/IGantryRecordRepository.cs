@@ -6,9 +6,6 @@ public interface IGantryCurrentRecordRepository : IRepository<GantryCurrentRecor
 
 public interface IGantryRecordRepository : IRepository<GantryRecord, Guid>
 {
-    /// <summary>
-    /// 获取设备的最新记录
-    /// </summary>
     Task<GantryRecord?> GetCacheAsync(string deviceNo);
 }
 

@@ -26,9 +26,6 @@ public class CreateUpdateGantryClientDto
 public class ClientSettingDto
 {
     public Guid ClientId { get; set; }
-    /// <summary>
-    /// 主钩重量
-    /// </summary>
     public double MainWeight { get; set; }
 }
 

@@ -3,7 +3,5 @@ namespace Zalvotia.Ics.Gantry.Clients.Etos;
 public class GantryClientEto
 {
     public Guid Id { get; set; }
-    public string Name { get; set; }
     public string DeviceNo { get; set; }
-    public Guid? TenantId { get; set; }
 }

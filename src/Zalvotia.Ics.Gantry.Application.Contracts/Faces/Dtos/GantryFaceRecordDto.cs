@@ -9,9 +9,6 @@ public class GantryFaceRecordDto : EntityDto<Guid>
     public string? EmployeeName { get; set; }
     public string? FaceImageUrl { get; set; }
     public DateTime RecordTime { get; set; }
-    /// <summary>
-    /// 员工特殊编号
-    /// </summary>
     public string? SpecialNo { get; set; }
     public string? Phone { get; set; }
 }

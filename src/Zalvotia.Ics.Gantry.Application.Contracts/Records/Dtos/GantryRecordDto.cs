@@ -75,7 +75,7 @@ public class GantryRecordReportRequestDto : IGantryRecordReportFilterDto
 }
 
 /// <summary>
-/// 每分钟的最大重量
+/// 每分钟的最大值
 /// </summary>
 public class GantryRecordWeightReportDto
 {
@@ -84,9 +84,6 @@ public class GantryRecordWeightReportDto
     public double AuxWeight { get; set; }
 }
 
-/// <summary>
-/// 每分钟的最大重量与高度
-/// </summary>
 public class GantryRecordReportDto : GantryRecordWeightReportDto
 {
     public double MainHeight { get; set; }
@@ -113,13 +110,7 @@ public class GantryWindproofRecordDto : EntityDto<Guid>
 
 public class GantryWindproofRecordRequestDto : PagedAndSortedResultRequestDto
 {
-    /// <summary>
-    /// 最低状态
-    /// </summary>
     public int? State { get; set; }
-    /// <summary>
-    /// 防风节点号
-    /// </summary>
     public int? NodeId { get; set; }
     public DateTime? StartTime { get; set; }
     public DateTime? EndTime { get; set; }

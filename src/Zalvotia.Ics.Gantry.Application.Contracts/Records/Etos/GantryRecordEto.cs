@@ -4,7 +4,6 @@ public class GantryRecordEto
 {
     public Guid Id { get; set; }
     public string DeviceNo { get; set; }
-    public DateTime ClientTime { get; set; }
 }
 
 public class GantryAlarmRecordEto

@@ -69,7 +69,7 @@ namespace Zalvotia.Ics.Gantry.Records
            .Where(x=>x.WindSpeed <= 20)
            .WhereIf(!input.DeviceNo.IsNullOrWhiteSpace(), x => x.DeviceNo == input.DeviceNo)
            .WhereIf(input.BeginDate.HasValue, x => x.ClientTime >= input.BeginDate)
-           .WhereIf(input.EndDate.HasValue, x => x.ClientTime < input.EndDate)
+           .WhereIf(input.EndDate.HasValue, x => x.ClientTime < input.EndDate.Value.AddDays(1))
            .WhereIf(input.StartTime.HasValue, x => x.ClientTime >= input.StartTime)
            .WhereIf(input.EndTime.HasValue, x => x.ClientTime <= input.EndTime);
         }
