@@ -16,11 +16,12 @@ while (Console.ReadLine() is { } line)
 {
     try
     {
-        var (command, argumentText) = (line.Split(' ', 2)[0], line.Contains(' ') ? line.Split(' ', 2)[1] : "[]");
-        var arguments = JsonSerializer.Deserialize<JsonElement[]>(argumentText);
-        var type = types.FirstOrDefault(x => x.Name == command[..Math.Max(0, command.LastIndexOf('.'))]) ?? throw new ArgumentException("Unknown service: " + command);
+        var parts = line.Split(' ', 2);
+        var (command, dot) = (parts[0], Math.Max(0, parts[0].LastIndexOf('.')));
+        var arguments = JsonSerializer.Deserialize<JsonElement[]>(parts.Length > 1 ? parts[1] : "[]");
+        var type = types.FirstOrDefault(x => x.Name == command[..dot]) ?? throw new ArgumentException("Unknown service: " + command);
         var method = type.GetInterfaces().Prepend(type).SelectMany(x => x.GetMethods())
-            .FirstOrDefault(x => x.Name == command[(command.LastIndexOf('.') + 1)..] && x.GetParameters().Length >= arguments.Length) ?? throw new MissingMethodException("Unknown method: " + command);
+            .FirstOrDefault(x => x.Name == command[(dot + 1)..] && x.GetParameters().Length >= arguments.Length) ?? throw new MissingMethodException("Unknown method: " + command);
         var parameters = method.GetParameters().Select((x, i) => i < arguments.Length ? arguments[i].Deserialize(x.ParameterType, json)
             : x.IsOptional ? x.DefaultValue : throw new ArgumentException("Missing argument: " + x.Name)).ToArray();
         using var scope = provider.CreateScope();
