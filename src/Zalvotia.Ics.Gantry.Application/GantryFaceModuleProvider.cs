@@ -38,7 +38,7 @@ public class GantryFaceModuleProvider: IFaceModuleProvider,IScopedDependency
     {
         var list = await _clientRepository.GetListAsync();
 
-        return await Task.FromResult(list.Where(v => v.FaceId.HasValue).GroupBy(v => v.FaceId)
-            .Select(v => v.Key!.Value).ToList());
+        return list.Where(v => v.FaceId.HasValue).GroupBy(v => v.FaceId)
+            .Select(v => v.Key!.Value).ToList();
     }
 }
