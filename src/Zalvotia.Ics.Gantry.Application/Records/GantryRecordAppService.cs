@@ -80,11 +80,11 @@ namespace Zalvotia.Ics.Gantry.Records
 
             query = await ApplyFilteredAsync(query, input);
 
-            IQueryable<GantryRecordWeightReportDto> dataQuery = query.Select(T => new GantryRecordWeightReportDto
+            IQueryable<GantryRecordWeightReportDto> dataQuery = query.Select(x => new GantryRecordWeightReportDto
             {
-                Time = T.ClientTime,
-                MainWeight = T.MainWeight,
-                AuxWeight = T.AuxWeight,
+                Time = x.ClientTime,
+                MainWeight = x.MainWeight,
+                AuxWeight = x.AuxWeight,
             });
 
             var datas = await _repository.AsyncExecuter.ToListAsync(dataQuery);
